@@ -32,7 +32,7 @@ namespace LibExplorer
                 bool fCache = false;
                 // The cache folder sits next to the library and is named after it plus ".wmf".
                 // Cached files inside it are named "LayLink_ObjLink.wmf".
-                string sDir = Path.GetDirectoryName(strFName) + "\\" + Path.GetFileNameWithoutExtension(strFName) + ".wmf";
+                string sDir = Path.GetDirectoryName(strFName) + Path.DirectorySeparatorChar + Path.GetFileNameWithoutExtension(strFName) + ".wmf";
                 if (Directory.Exists(sDir) == true)
                 {
                     fCache = true;
@@ -44,6 +44,10 @@ namespace LibExplorer
                 // Both rectangles start at 1,1. Only recImageSize is passed to the metafile
                 // export.
                 Rectangle recSmallImageSize = new Rectangle(1, 1, imlSmallCtl.ImageSize.Width, imlSmallCtl.ImageSize.Height);
+                // The lists' handles are made first, so that each list keeps its own copy of an
+                // image as it is added; the thumbnails are disposed right after they are added.
+                IntPtr hLarge = imlCtl.Handle;
+                IntPtr hSmall = imlSmallCtl.Handle;
                 int ManFileId;
                 ManFileId = CF.OpenManFile(strFName);
                 if (ManFileId < 0)
@@ -106,7 +110,7 @@ namespace LibExplorer
                             string sFileName = "";
                             // When this file is missing, the code falls back to exporting the
                             // metafile from the library.
-                            sFileName = sDir + "\\" + ObjList[i].LayLink.ToString() + "_" + ObjList[i].ObjLink.ToString() + ".wmf";
+                            sFileName = sDir + Path.DirectorySeparatorChar + ObjList[i].LayLink.ToString() + "_" + ObjList[i].ObjLink.ToString() + ".wmf";
 
                             if (File.Exists(sFileName) == true)
                             {

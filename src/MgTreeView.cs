@@ -423,8 +423,8 @@ namespace LibExplorer
             private static void CreateRootTreeNode(TreeView tree, ref int imageCount, ImageList imageList)
             {
 
-                Type ShellObjectType = Type.GetTypeFromProgID("Shell.Application");
-                object Shell = Activator.CreateInstance(ShellObjectType);
+                object Shell = Microsoft.VisualBasic.Interaction.CreateObject("Shell.Application");
+                Type ShellObjectType = Shell.GetType();
 
                 tree.Nodes.Clear();
 
