@@ -28,45 +28,45 @@ namespace LibExplorer.Tests
       thread.Start();
     }
 
-    public static void Run(Action action)
+    /// <summary>
+    /// Runs the action on the window thread; each modal box it opens is handed to answer (closed
+    /// unanswered when there is none), so that none stays open. Returns the texts of the boxes.
+    /// </summary>
+    public static List<string> Run(Action action, Action<Form> answer = null)
     {
+      List<string> seen = new List<string>();
       Exception error = null;
       using (ManualResetEventSlim done = new ManualResetEventSlim())
       {
         queue.Add(() =>
         {
+          System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
+          timer.Interval = 200;
+          timer.Tick += (sender, e) =>
+          {
+            foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => f.Modal && f.Visible).ToList())
+            {
+              timer.Stop();
+              seen.Add(form.Text + "|" + string.Join("|", Texts(form)));
+              try
+              {
+                if (answer != null) answer(form);
+                else form.Close();
+              }
+              catch (Exception e2) { error = e2; form.Close(); }
+              timer.Start();
+            }
+          };
+          timer.Start();
           try { action(); }
-          catch (Exception e) { error = e; }
+          catch (Exception e) { error = error ?? e; }
+          timer.Stop();
+          timer.Dispose();
           done.Set();
         });
         done.Wait();
       }
       if (error != null) throw new Exception(error.Message, error);
-    }
-
-    /// <summary>
-    /// Runs the action; each modal box it opens is handed to answer (closed unanswered when none),
-    /// so that none stays open. Returns the texts of the boxes seen.
-    /// </summary>
-    public static List<string> Modal(Action action, Action<Form> answer = null)
-    {
-      List<string> seen = new List<string>();
-      System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
-      timer.Interval = 200;
-      timer.Tick += (sender, e) =>
-      {
-        foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => f.Modal && f.Visible).ToList())
-        {
-          timer.Stop();
-          seen.Add(form.Text + "|" + string.Join("|", Texts(form)));
-          if (answer != null) answer(form);
-          if (form.Visible) form.Close();
-          timer.Start();
-        }
-      };
-      timer.Start();
-      try { action(); }
-      finally { timer.Stop(); timer.Dispose(); }
       return seen;
     }
 
@@ -128,7 +128,8 @@ namespace LibExplorer.Tests
 
     public static void ClearSettings()
     {
-      Registry.CurrentUser.DeleteSubKeyTree("Software\\" + Application.CompanyName + "\\" + Application.ProductName, false);
+      // The tests' home folder is their own (test.runsettings), and so is its registry.
+      Registry.CurrentUser.DeleteSubKeyTree("Software", false);
     }
 
     public MainWindow(bool clear = true)
@@ -139,8 +140,8 @@ namespace LibExplorer.Tests
       {
         if (clear) ClearSettings();
         Form = new FormMain();
-        StartMessages = Ui.Modal(() => { Form.Show(); Application.DoEvents(); });
       });
+      StartMessages = Ui.Run(() => { Form.Show(); Application.DoEvents(); });
     }
 
     public T Field<T>(string name)
@@ -160,19 +161,47 @@ namespace LibExplorer.Tests
 
     public ToolStripItem MenuByText(string menu, string text)
     {
-      return ((ToolStripDropDownButton)Bar("ツールメニュー").Items.Cast<ToolStripItem>().First(i => i.Text.StartsWith(menu))).DropDownItems.Cast<ToolStripItem>().First(i => i.Text.StartsWith(text));
+      ToolStripDropDownButton button = (ToolStripDropDownButton)Bar("ツールメニュー").Items.Cast<ToolStripItem>().First(i => i.Text.StartsWith(menu));
+      return button.DropDownItems.Cast<ToolStripItem>().First(i => i.Text.StartsWith(text));
     }
 
+    public ToolStripItem Tool(string tip)
+    {
+      return Bar("ツールバー").Items.Cast<ToolStripItem>().First(i => i.ToolTipText != null && i.ToolTipText.StartsWith(tip));
+    }
+
+    public List<string> Names()
+    {
+      return List.Items.Cast<ListViewItem>().Select(i => i.Text).OrderBy(t => t).ToList();
+    }
+
+    public MgTreeView Tree { get { return Field<MgTreeView>("mgTreeView"); } }
+    public ListView List { get { return Field<ListView>("listView_Man"); } }
+    public string Label { get { return Field<Label>("label_ListView").Text; } }
+
+    /// <summary>
+    /// Runs the list's double-click, as a double-click on its selected item does.
+    /// </summary>
+    public List<string> DoubleClick(string name)
+    {
+      return Ui.Run(() =>
+      {
+        List.Items.Cast<ListViewItem>().First(i => i.Text == name).Selected = true;
+        typeof(FormMain).GetMethod("listView_Man_DoubleClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(Form, new object[] { List, EventArgs.Empty });
+      });
+    }
     public List<string> Open(string path)
     {
       ToolStripMenuItem item = new ToolStripMenuItem();
       item.Tag = path;
-      return Ui.Modal(() => Form.ManItem_Click(item, EventArgs.Empty));
+      return Ui.Run(() => Form.ManItem_Click(item, EventArgs.Empty));
     }
 
     public void Close()
     {
       Ui.Run(() => { if (!Form.IsDisposed) Form.Close(); });
+      Environment.SetEnvironmentVariable("MGDS_DRAWING", null);
+      Environment.SetEnvironmentVariable("MGDS_PICKS", null);
     }
 
     public void Dispose()
