@@ -348,7 +348,7 @@ namespace LibExplorer.Tests
       using (MainWindow main = new MainWindow())
       {
         List<string> seen = Ui.Run(() => main.MenuByText("ヘルプ", "バージョン情報").PerformClick());
-        Assert.Contains(seen, m => m.Contains("LibExplorer Ver 1.0.0\nCopyright (C) Dravarel\n\nMicroGDS のライブラリファイル"));
+        Assert.Contains(seen, m => m.Contains("LibExplorer Ver 1.0.0\nCopyright (C) Dravarel\n\nMicroGDS ライブラリ エクスプローラ"));
       }
     }
 
