@@ -130,13 +130,22 @@ namespace LibExplorer.Tests
       return result;
     }
 
+    /// <summary>
+    /// The stand-in drawing open in MicroGDS, where the user makes three placements.
+    /// </summary>
+    string Drawing(string text)
+    {
+      string drawing = Path.Combine(dir, "drawing.txt");
+      File.WriteAllText(drawing, text);
+      Environment.SetEnvironmentVariable("MGDS_DRAWING", drawing);
+      Environment.SetEnvironmentVariable("MGDS_PICKS", "3");
+      return drawing;
+    }
+
     [Fact]
     public void SingleObjectCopyAddsOneObject()
     {
-      string drawing = Path.Combine(dir, "drawing.txt");
-      File.WriteAllText(drawing, "object\tWalls\tWall:Straight\told.man\n");
-      Environment.SetEnvironmentVariable("MGDS_DRAWING", drawing);
-      Environment.SetEnvironmentVariable("MGDS_PICKS", "3");
+      string drawing = Drawing("object\tWalls\tWall:Straight\told.man\n");
       Assert.Equal("", Copy(true, false));
       Assert.Equal(new[] { "object\tWalls\tWall:Straight\told.man", "object\tDoors\tDoor:Double\t" + library }, File.ReadAllLines(drawing));
     }
@@ -144,10 +153,7 @@ namespace LibExplorer.Tests
     [Fact]
     public void ContinuousInstanceCopyPlacesUntilEscape()
     {
-      string drawing = Path.Combine(dir, "drawing.txt");
-      File.WriteAllText(drawing, "");
-      Environment.SetEnvironmentVariable("MGDS_DRAWING", drawing);
-      Environment.SetEnvironmentVariable("MGDS_PICKS", "3");
+      string drawing = Drawing("");
       Assert.Equal("", Copy(false, true));
       Assert.Equal(Enumerable.Repeat("instance\tDoors\tDoor:Double\t" + library, 3), File.ReadAllLines(drawing));
     }
