@@ -1337,6 +1337,7 @@ namespace LibExplorer
               lngErrorCount++;
             }
           }
+          listView_Man.Sort();
           if (listView_Man.Items.Count > 0)
           {
             // Selecting the first item means a double-click or drag straight after loading acts on

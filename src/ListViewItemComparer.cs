@@ -40,6 +40,12 @@ namespace LibExplorer
 
     public int Compare(object x, object y)
     {
+      // The list sorts on every add, and an item is added before its sub-items; funcViewMan sorts
+      // again once the list is filled.
+      if (((ListViewItem)x).SubItems.Count <= lngColumn || ((ListViewItem)y).SubItems.Count <= lngColumn)
+      {
+        return 0;
+      }
       string strX = ((ListViewItem)x).SubItems[lngColumn].Text;
       string strY = ((ListViewItem)y).SubItems[lngColumn].Text;
       int lngResult;

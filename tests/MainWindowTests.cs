@@ -199,6 +199,8 @@ namespace LibExplorer.Tests
     {
       using (MainWindow main = new MainWindow())
       {
+        string mixed = Path.Combine(main.Dir, "mixed.man");
+        File.WriteAllText(mixed, "Doors\tDoor:Single\t0,0 5,0\nWalls\tWall:Straight\t0,0 10,0\nWalls\tWall:Curved\t0,0 10,5\n");
         main.Open(main.Sample);
         Ui.Run(() =>
         {
@@ -211,6 +213,10 @@ namespace LibExplorer.Tests
           click.Invoke(main.List, new object[] { new ColumnClickEventArgs(2) });
           Assert.Equal("Doors", main.List.Items[0].SubItems[1].Text);
         });
+        // A library opened after the sort is listed whole in that order, its last object (layer 2) near the top.
+        Assert.Empty(main.Open(mixed));
+        Assert.Equal(" 開いているファイル : mixed.man (3)", main.Label);
+        Assert.Equal(new[] { "2", "2", "1" }, main.List.Items.Cast<ListViewItem>().Select(i => i.SubItems[2].Text));
       }
     }
 
