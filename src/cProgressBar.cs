@@ -49,6 +49,11 @@ namespace LibExplorer
       tspBar.Visible = true;
       tsbStop.Visible = true;
       blnStop = false;
+      // Under Mono the control whose click started the load (the tree, a menu's drop-down) keeps
+      // the mouse capture while its handler runs, so the stop button would get no click. Taking
+      // the capture to the status strip and letting it go hands the mouse back.
+      tsbStop.Owner.Capture = true;
+      tsbStop.Owner.Capture = false;
     }
 
     public static void Increment()
