@@ -1098,9 +1098,10 @@ namespace LibExplorer
             // Only the object-name column is split on ':'. The text before the first ':' plus
             // ":**" is also offered as a choice. For example, "A:B" adds both "A:B" and "A:**".
             // RemoveEmptyEntries means a name that begins with ':' uses its first non-empty part
-            // instead.
+            // instead; a name with no such part (empty or only ':') keeps its text, which is
+            // already offered.
             string[] aryNames = strText.Split(new char[] { ':' }, StringSplitOptions.RemoveEmptyEntries);
-            strText = aryNames[0] + ":**";
+            strText = aryNames.Length > 0 ? aryNames[0] + ":**" : strText;
             if (aryList.Contains(strText) == false)
             {
               aryList.Add(strText);

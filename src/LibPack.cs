@@ -21,6 +21,7 @@ namespace LibExplorer
             string CondObj,
             bool IsNotLay)
         {
+            int ManFileId = -1;
             try
             {
                 if (!File.Exists(strFName))
@@ -48,7 +49,6 @@ namespace LibExplorer
                 // image as it is added; the thumbnails are disposed right after they are added.
                 IntPtr hLarge = imlCtl.Handle;
                 IntPtr hSmall = imlSmallCtl.Handle;
-                int ManFileId;
                 ManFileId = CF.OpenManFile(strFName);
                 if (ManFileId < 0)
                 {
@@ -189,6 +189,10 @@ namespace LibExplorer
             }
             catch (Exception e)
             {
+                if (ManFileId >= 0)
+                {
+                    CF.CloseManFile(ManFileId);
+                }
                 return "システムエラーが発生しました。\n" + e.Message;
             }
 
@@ -205,7 +209,7 @@ namespace LibExplorer
         {
             Bitmap bitmap = new Bitmap(width, height);
             Graphics g = Graphics.FromImage(bitmap);
-            g.FillRectangle(new SolidBrush(Color.White), 0, 0, width, height);
+            g.FillRectangle(Brushes.White, 0, 0, width, height);
             //縮少用の係数
             float factor = Math.Max((float)image.Width, (float)image.Height);
 
@@ -230,12 +234,15 @@ namespace LibExplorer
                 // conversion as ASCII ones.
                 result = result.Replace("＊", "*");
                 result = result.Replace("？", "?");
-                result = result.Replace("*", ".*");
-                result = result.Replace("?", ".");
+                // Everything else is escaped first, so that "(", "[", "." or "+" in a layer name
+                // match themselves.
+                result = Regex.Escape(result);
+                result = result.Replace("\\*", ".*");
+                result = result.Replace("\\?", ".");
                 // "$" is put in a character class so it matches a literal dollar sign and not the
                 // end of the name.
-                result = result.Replace("$", "[$]");
-                result = result.Replace("^", ":");
+                result = result.Replace("\\$", "[$]");
+                result = result.Replace("\\^", ":");
                 // Anchoring makes the pattern match the whole layer name. For example, "A*"
                 // becomes "^A.*$". An empty pattern stays empty, and an empty pattern matches
                 // every name.

@@ -232,15 +232,16 @@ namespace LibExplorer
             /// The layout must match the native struct that SHGetFileInfo fills, and cbfileInfo is
             /// taken from Marshal.SizeOf of this struct.
             /// </summary>
+            [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Ansi)]
             private struct SHFILEINFO
             {
                 public IntPtr hIcon;
                 public int iIcon;
                 public uint dwAttributes;
 
-                [MarshalAs(UnmanagedType.LPStr)]
+                [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 260)]
                 public string szDisplayName;
-                [MarshalAs(UnmanagedType.LPStr)]
+                [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 80)]
                 public string szTypeName;
             };
 
@@ -294,11 +295,13 @@ namespace LibExplorer
                 }
 
 
-                // The handle from SHGetFileInfo is wrapped by Icon.FromHandle, which does not take
-                // ownership, so nothing here releases it.
+                // Icon.FromHandle does not take ownership of the handle from SHGetFileInfo, so the
+                // returned icon is a clone that owns its own copy, and the handle is destroyed.
                 SHGetFileInfo(strPath, 0x000000100, out shInfo, (uint)shInfoSize, flg);
 
-                return Icon.FromHandle(shInfo.hIcon);
+                Icon retIcon = (Icon)Icon.FromHandle(shInfo.hIcon).Clone();
+                DestroyIcon(shInfo.hIcon);
+                return retIcon;
             }
 
             /// <summary>

@@ -61,6 +61,9 @@ namespace LibExplorer.Tests
     {
       Assert.Equal(new[] { "Door:Single", "Door:Double", "Door:Frame" }, Names("D*r?", "**", false));
       Assert.Equal(new[] { "Wall:Straight" }, Names("D*r?", "**", true));
+      // Brackets in a layer name match themselves.
+      File.WriteAllText(library, "Wall(1)\tWall:A\t0,0 1,1\nWall1\tWall:B\t0,0 1,1\n");
+      Assert.Equal(new[] { "Wall:A" }, Names("Wall(1)", "**", false));
     }
 
     [Fact]

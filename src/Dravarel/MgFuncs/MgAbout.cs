@@ -59,7 +59,7 @@ namespace Dravarel.MgFuncs
                 c_ok = okButton;
 
                 System.Windows.Forms.Label label = new Label();
-                label.Text = Application.ProductName + " Ver " + Version.Major + "." + Version.Minor + "." + Version.Revision + "\n" + CopyRightElem.Copyright + "\n\n" + DescriptionElem.Description;
+                label.Text = Application.ProductName + " Ver " + Version.Major + "." + Version.Minor + "." + Version.Build + "\n" + CopyRightElem.Copyright + "\n\n" + DescriptionElem.Description;
                 label.Location = new System.Drawing.Point(48, 8);
                 label.Size = new System.Drawing.Size(264, 70);
                 c_label = label;
