@@ -340,8 +340,8 @@ namespace LibExplorer
 
     private void listView_Man_DragEnter(object sender, DragEventArgs e)
     {
-      int lngFirst = e.Data.GetFormats().Length - 1;
-      for (int i = 0; i <= lngFirst; i++)
+      int lngLast = e.Data.GetFormats().Length - 1;
+      for (int i = 0; i <= lngLast; i++)
       {
         // Only a drag carrying this list's own selected-item collection is accepted, so drops
         // coming from outside get no Copy effect.
@@ -439,10 +439,10 @@ namespace LibExplorer
 
     public void ManItem_Click(object sender, EventArgs e)
     {
-      ToolStripMenuItem mniFirst = (ToolStripMenuItem)sender;
+      ToolStripMenuItem mniThis = (ToolStripMenuItem)sender;
       // The Tag holds the full path of a recent-file entry. The file is selected in the tree
       // first, so that later copies read the same path back through GetSelectPath.
-      string strFullName = mniFirst.Tag.ToString();
+      string strFullName = mniThis.Tag.ToString();
       bool blnRet = false;
       if (File.Exists(strFullName) == true)
       {
@@ -537,7 +537,7 @@ namespace LibExplorer
       tlsToolBar.Items.Add(new ToolStripSeparator());
       mniMenuItem = new ToolStripMenuItem(Resources.icoBookAdd.ToBitmap());
       mniMenuItem.ToolTipText = "ブックマークに追加";
-      mniMenuItem.Click += (e,sub_e) =>
+      mniMenuItem.Click += (sender, e) =>
       {
         string strFullName = mgTreeView.GetSelectPath();
         if (File.Exists(strFullName) == true)
@@ -558,7 +558,7 @@ namespace LibExplorer
       tlsToolBar.Items.Add(mniMenuItem);
       mniMenuItem = new ToolStripMenuItem(Resources.icoBookArrange.ToBitmap());
       mniMenuItem.ToolTipText = "ブックマークの整理";
-      mniMenuItem.Click += (e, sub_e) =>
+      mniMenuItem.Click += (sender, e) =>
       {
         cBookMark.Arrange(this);
       };
@@ -609,14 +609,14 @@ namespace LibExplorer
       mniMenuItem = new ToolStripMenuItem(Resources.icoArrIcon.ToBitmap());
       mniMenuItem.Name = "アイコンのサイズ";
       mniMenuItem.ToolTipText = "アイコンのサイズ";
-      mniMenuItem.Click += (e, sub_e) =>
+      mniMenuItem.Click += (sender, e) =>
       {
         ChangeIconSize();
       };
       tlsToolBar.Items.Add(mniMenuItem);
       mniMenuItem = new ToolStripMenuItem(Resources.icoVwRenew.ToBitmap());
       mniMenuItem.ToolTipText = "最新の情報に更新";
-      mniMenuItem.Click += (e, sub_e) =>
+      mniMenuItem.Click += (sender, e) =>
       {
         RenewTreeView();
       };
@@ -649,7 +649,7 @@ namespace LibExplorer
       mniMenuSub = new ToolStripMenuItem("終了(&X)");
       mniMenuSub.ShortcutKeys = Keys.X | Keys.Control;
       mniMenuSub.DisplayStyle = ToolStripItemDisplayStyle.Text;
-      mniMenuSub.Click += (e, sub_e) =>
+      mniMenuSub.Click += (sender, e) =>
       {
         this.Close();
       };
@@ -724,7 +724,7 @@ namespace LibExplorer
       tlsMenu.Items.Add(tsbDropItem);
       mniMenuSub = new ToolStripMenuItem("ブックマークに追加(&A)");
       mniMenuSub.DisplayStyle = ToolStripItemDisplayStyle.Text;
-      mniMenuSub.Click += (e, sub_e) =>
+      mniMenuSub.Click += (sender, e) =>
       {
         string strFullName = mgTreeView.GetSelectPath();
         if (File.Exists(strFullName) == true)
@@ -745,7 +745,7 @@ namespace LibExplorer
       tsbDropItem.DropDownItems.Add(mniMenuSub);
       mniMenuSub = new ToolStripMenuItem("ブックマークの整理(&R)...");
       mniMenuSub.DisplayStyle = ToolStripItemDisplayStyle.Text;
-      mniMenuSub.Click += (e, sub_e) =>
+      mniMenuSub.Click += (sender, e) =>
       {
         cBookMark.Arrange(this);
       };
@@ -762,7 +762,7 @@ namespace LibExplorer
       mniMenuSub = new ToolStripMenuItem("ツールバー(&T)");
       mniMenuSub.Name = "ツールバー";
       mniMenuSub.DisplayStyle = ToolStripItemDisplayStyle.Text;
-      mniMenuSub.Click += (e, sub_e) =>
+      mniMenuSub.Click += (sender, e) =>
       {
         ToolStrip tlsThis = (ToolStrip)this.Controls["ツールバー"];
         tlsThis.Visible = !tlsThis.Visible;
@@ -790,7 +790,7 @@ namespace LibExplorer
       mniMenuSub = new ToolStripMenuItem("ステータスバー(&B)");
       mniMenuSub.Name = "ステータスバー";
       mniMenuSub.DisplayStyle = ToolStripItemDisplayStyle.Text;
-      mniMenuSub.Click += (e, sub_e) =>
+      mniMenuSub.Click += (sender, e) =>
       {
         StatusStrip stsThis = (StatusStrip)this.Controls["ステータスバー"];
         stsThis.Visible = !stsThis.Visible;
@@ -849,14 +849,14 @@ namespace LibExplorer
       tsbDropItem.DropDownItems.Add(new ToolStripSeparator());
       mniMenuSub = new ToolStripMenuItem("アイコンのサイズ(&S)...");
       mniMenuSub.DisplayStyle = ToolStripItemDisplayStyle.Text;
-      mniMenuSub.Click += (e, sub_e) =>
+      mniMenuSub.Click += (sender, e) =>
       {
         ChangeIconSize();
       };
       tsbDropItem.DropDownItems.Add(mniMenuSub);
       mniMenuSub = new ToolStripMenuItem("最新の情報に更新(&R)");
       mniMenuSub.DisplayStyle = ToolStripItemDisplayStyle.Text;
-      mniMenuSub.Click += (e, sub_e) =>
+      mniMenuSub.Click += (sender, e) =>
       {
         RenewTreeView();
       };
@@ -864,7 +864,7 @@ namespace LibExplorer
       tsbDropItem.DropDownItems.Add(new ToolStripSeparator());
       mniMenuSub = new ToolStripMenuItem("初期設定に戻す(&C)");
       mniMenuSub.DisplayStyle = ToolStripItemDisplayStyle.Text;
-      mniMenuSub.Click += (e, sub_e) =>
+      mniMenuSub.Click += (sender, e) =>
       {
         string strMessage = "以下の設定を初期値に戻します。\n\n－ ウィンドウの大きさ・位置\n－ ファイルのリーセント情報\n－ フィルタの設定\n－ コピーのモード\n－ ブックマークの定義\n－ ツールバーの表示設定\n－ ステータスバーの表示設定\n－ リストの表示設定\n－ アイコンのサイズ";
         DialogResult ret = MessageBox.Show(strMessage, Application.ProductName, MessageBoxButtons.OKCancel, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2);
@@ -952,7 +952,7 @@ namespace LibExplorer
       tlsMenu.Items.Add(tsbDropItem);
       mniMenuSub = new ToolStripMenuItem("バージョン情報(&A)...");
       mniMenuSub.DisplayStyle = ToolStripItemDisplayStyle.Text;
-      mniMenuSub.Click += (e, sub_e) =>
+      mniMenuSub.Click += (sender, e) =>
       {
         MgAbout.ShowAbout();
       };
@@ -1009,12 +1009,12 @@ namespace LibExplorer
       ToolStrip tlsToolBar = (ToolStrip)this.Controls["ツールバー"];
       ToolStrip tlsStripTool = (ToolStrip)this.Controls["ツールメニュー"];
       ToolStripDropDownButton tsbDropItem = (ToolStripDropDownButton)tlsStripTool.Items["コピーモード"];
-      foreach (string ObjName in aryCopyMode)
+      foreach (string ModeName in aryCopyMode)
       {
-        ToolStripMenuItem mniCtxItem = (ToolStripMenuItem)ctxListParam.Items[ObjName];
-        ToolStripButton tsbToolItem = (ToolStripButton)tlsToolBar.Items[ObjName];
-        ToolStripMenuItem mniMenuItem = (ToolStripMenuItem)tsbDropItem.DropDownItems[ObjName];
-        if (TarName == ObjName)
+        ToolStripMenuItem mniCtxItem = (ToolStripMenuItem)ctxListParam.Items[ModeName];
+        ToolStripButton tsbToolItem = (ToolStripButton)tlsToolBar.Items[ModeName];
+        ToolStripMenuItem mniMenuItem = (ToolStripMenuItem)tsbDropItem.DropDownItems[ModeName];
+        if (TarName == ModeName)
         {
           mniCtxItem.Checked = true;
           tsbToolItem.Checked = true;
@@ -1048,11 +1048,11 @@ namespace LibExplorer
       ToolStrip tlsToolBar = (ToolStrip)this.Controls["ツールバー"];
       ToolStrip tlsStripTool = (ToolStrip)this.Controls["ツールメニュー"];
       ToolStripDropDownButton tsbDropItem = (ToolStripDropDownButton)tlsStripTool.Items["表示"];
-      foreach (string ObjName in aryViewMode)
+      foreach (string ModeName in aryViewMode)
       {
-        ToolStripButton tsbToolItem = (ToolStripButton)tlsToolBar.Items[ObjName];
-        ToolStripMenuItem mniMenuItem = (ToolStripMenuItem)tsbDropItem.DropDownItems[ObjName];
-        if (TarName == ObjName)
+        ToolStripButton tsbToolItem = (ToolStripButton)tlsToolBar.Items[ModeName];
+        ToolStripMenuItem mniMenuItem = (ToolStripMenuItem)tsbDropItem.DropDownItems[ModeName];
+        if (TarName == ModeName)
         {
           tsbToolItem.Checked = true;
           mniMenuItem.Checked = true;
@@ -1081,13 +1081,12 @@ namespace LibExplorer
       // The choices come from the items currently shown, so they already reflect the filters in
       // force.
       List<string> aryList = new List<string>();
-      ListView liwView = listView_Man;
-      int lngCount = liwView.Items.Count;
+      int lngCount = listView_Man.Items.Count;
       if (lngCount > 0)
       {
         for (int i = 0; i < lngCount; i++)
         {
-          ListViewItem liiItem = liwView.Items[i];
+          ListViewItem liiItem = listView_Man.Items[i];
           string strText = liiItem.SubItems[lngColumn].Text;
           if (aryList.Contains(strText) == false)
           {
@@ -1288,21 +1287,21 @@ namespace LibExplorer
         listView_Man.SmallImageList = null;
         // An empty layer filter means "*" and an empty object filter means "**". Neither pattern
         // is ever passed on empty.
-        string strObjFil = strCurLayFilter;
+        string strLayFil = strCurLayFilter;
+        if (strLayFil == String.Empty)
+        {
+          strLayFil = "*"; // ALL
+        }
+        string strObjFil = strCurObjFilter;
         if (strObjFil == String.Empty)
         {
-          strObjFil = "*"; // ALL
-        }
-        string strObjObj = strCurObjFilter;
-        if (strObjObj == String.Empty)
-        {
-          strObjObj = "**";
+          strObjFil = "**";
         }
         // "Not " is prefixed onto the object pattern string itself. The layer negation instead
         // goes to the call as a separate flag, so the two filters send negation in different ways.
         if (blnIsNotCurObj == true)
         {
-          strObjObj = "Not " + strObjObj;
+          strObjFil = "Not " + strObjFil;
         }
         // The image lists are cleared and resized on every load, because an ImageList's ImageSize
         // applies to all its images. Changing the icon size therefore needs a full reload, which
@@ -1314,7 +1313,7 @@ namespace LibExplorer
         imlSmallObj.ImageSize = new Size(lngCurIconSizeSmall, lngCurIconSizeSmall);
         listView_Man.SmallImageList = imlSmallObj;
         List<cObjPack> aryData = new List<cObjPack>();
-        string strRet = LibPack.afuncGetObjImage(aryData, strFullName, imlObj, imlSmallObj, strObjFil, strObjObj, blnIsNotCurLay);
+        string strRet = LibPack.afuncGetObjImage(aryData, strFullName, imlObj, imlSmallObj, strLayFil, strObjFil, blnIsNotCurLay);
         if (strRet != String.Empty)
         {
           MessageBox.Show(strRet, Application.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Error);
