@@ -42,9 +42,6 @@ namespace LibExplorer
                 //オブジェクト一覧の取得
                 //画像の大きさを設定
                 Rectangle recImageSize = new Rectangle(1, 1, imlCtl.ImageSize.Width, imlCtl.ImageSize.Height);
-                // Both rectangles start at 1,1. Only recImageSize is passed to the metafile
-                // export.
-                Rectangle recSmallImageSize = new Rectangle(1, 1, imlSmallCtl.ImageSize.Width, imlSmallCtl.ImageSize.Height);
                 // The lists' handles are made first, so that each list keeps its own copy of an
                 // image as it is added; the thumbnails are disposed right after they are added.
                 IntPtr hLarge = imlCtl.Handle;
@@ -107,18 +104,15 @@ namespace LibExplorer
                         Boolean fLoaded = false;
                         if (fCache == true)
                         {
-                            string sFileName = "";
                             // When this file is missing, the code falls back to exporting the
                             // metafile from the library.
-                            sFileName = sDir + Path.DirectorySeparatorChar + ObjList[i].LayLink.ToString() + "_" + ObjList[i].ObjLink.ToString() + ".wmf";
+                            string sFileName = sDir + Path.DirectorySeparatorChar + ObjList[i].LayLink.ToString() + "_" + ObjList[i].ObjLink.ToString() + ".wmf";
 
                             if (File.Exists(sFileName) == true)
                             {
-                                Image image;
-                                image = Image.FromFile(sFileName);
+                                Image image = Image.FromFile(sFileName);
 
-                                Image newsize;
-                                newsize = CreateThumbnail(image, imlCtl.ImageSize.Width, imlCtl.ImageSize.Height);
+                                Image newsize = CreateThumbnail(image, imlCtl.ImageSize.Width, imlCtl.ImageSize.Height);
                                 imlCtl.Images.Add(newsize);
                                 newsize.Dispose();
                                 
@@ -136,7 +130,7 @@ namespace LibExplorer
                         if (fLoaded == false)
                         {
                             Metafile m = null;
-                            Boolean isThumbs = false;
+                            Boolean isExportFailed = false;
                             try
                             {
                                 CF.GetObjectMetaFile(
@@ -151,13 +145,12 @@ namespace LibExplorer
                             {
                                 // A failed metafile export is not fatal. The object just gets the
                                 // placeholder image below.
-                                isThumbs = true;
+                                isExportFailed = true;
                             }
 
-                            if (isThumbs == false)
+                            if (isExportFailed == false)
                             {
-                                Image newsize;
-                                newsize = CreateThumbnail(m, imlCtl.ImageSize.Width, imlCtl.ImageSize.Height);
+                                Image newsize = CreateThumbnail(m, imlCtl.ImageSize.Width, imlCtl.ImageSize.Height);
                                 imlCtl.Images.Add(newsize);
                                 newsize.Dispose();
                                 
@@ -211,12 +204,12 @@ namespace LibExplorer
             Graphics g = Graphics.FromImage(bitmap);
             g.FillRectangle(Brushes.White, 0, 0, width, height);
             //縮少用の係数
-            float factor = Math.Max((float)image.Width, (float)image.Height);
+            float factor = Math.Max(image.Width, image.Height);
 
-            float newImageWidth = ((float)image.Width) * (float)width / factor;
-            float newImageHeight = ((float)image.Height) * (float)height/ factor;
-            float newImageX = ((float)width - newImageWidth) / 2.0f;
-            float newImageY = ((float)height - newImageHeight) / 2.0f;
+            float newImageWidth = image.Width * width / factor;
+            float newImageHeight = image.Height * height / factor;
+            float newImageX = (width - newImageWidth) / 2.0f;
+            float newImageY = (height - newImageHeight) / 2.0f;
             
             g.DrawImage(image, newImageX, newImageY, newImageWidth, newImageHeight);
             g.Dispose();
