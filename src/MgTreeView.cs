@@ -35,9 +35,7 @@ namespace LibExplorer
                 // A blank 16x16 image keeps indexes 0 and 1 in place when the registry lookup or
                 // icon extraction fails.
                 Bitmap map = new Bitmap(16, 16);
-                Image im7 = (Image)map;
-                iLst.Images.Add((Image)im7.Clone());
-                im7.Dispose();
+                iLst.Images.Add((Image)map.Clone());
                 map.Dispose();
             }
             // 2010.12.16 - クローンじゃないと警告
@@ -49,9 +47,7 @@ namespace LibExplorer
             catch (Exception)
             {
                 Bitmap map = new Bitmap(16, 16);
-                Image im7 = (Image)map;
-                iLst.Images.Add((Image)im7.Clone());
-                im7.Dispose();
+                iLst.Images.Add((Image)map.Clone());
                 map.Dispose();
             }
             // 2010.12.16 - クローンじゃないと警告
@@ -313,19 +309,19 @@ namespace LibExplorer
             private static Icon GetExtraIcon(string TarFile, int iNo)
             {
                 Icon retIcon = null;
-                IntPtr[] hDstIcon = { IntPtr.Zero };
-                IntPtr[] hSrcIcon = { IntPtr.Zero };
+                IntPtr[] hLargeIcon = { IntPtr.Zero };
+                IntPtr[] hSmallIcon = { IntPtr.Zero };
 
                 try
                 {
                     // Only one small icon is requested; large and small handles are both destroyed
                     // in the finally block, so the returned icon has to be a clone that owns its
                     // own copy.
-                    uint cnt = ExtractIconEx(TarFile, iNo, hDstIcon, hSrcIcon, 1);
-                    if ((0 < cnt) && (hSrcIcon[0] != IntPtr.Zero))
+                    uint cnt = ExtractIconEx(TarFile, iNo, hLargeIcon, hSmallIcon, 1);
+                    if ((0 < cnt) && (hSmallIcon[0] != IntPtr.Zero))
                     {
                         // 2010.12.16 - 取得アイコンのサイズを指定していないので、指定サイズと違う場合がある。他の場所では「Clone」で余分な空白となった中途半端なサイズとなっている。
-                        retIcon = ((Icon)Icon.FromHandle(hSrcIcon[0]).Clone());
+                        retIcon = ((Icon)Icon.FromHandle(hSmallIcon[0]).Clone());
                     }
                 }
                 catch (Exception)
@@ -333,11 +329,11 @@ namespace LibExplorer
                 }
                 finally
                 {
-                    foreach (IntPtr ptr in hSrcIcon)
+                    foreach (IntPtr ptr in hSmallIcon)
                     {
                         if (ptr != IntPtr.Zero) { DestroyIcon(ptr); }
                     }
-                    foreach (IntPtr ptr in hDstIcon)
+                    foreach (IntPtr ptr in hLargeIcon)
                     {
                         if (ptr != IntPtr.Zero) { DestroyIcon(ptr); }
                     }
@@ -648,7 +644,7 @@ namespace LibExplorer
                     // Under the network folder, children get a dummy child instead of being
                     // probed, because probing network locations can be slow and their contents
                     // change.
-                    if ((fdItem.Type == sfSystemFolder) && (fdItem.Path.IndexOf("{208D2C60-3AEA-1069-A2D7-08002B30309D}") > -1))
+                    if ((fdItem.Type == sfSystemFolder) && (fdItem.Path.IndexOf(GetIcon.sGUID_MyNetwork) > -1))
                     {
                         // ネットワークフォルダはディレクトリ自体の容易に変更可
                         isHavingNetFolder = true;
@@ -672,17 +668,17 @@ namespace LibExplorer
                                     {
                                         sfFDPath = item.Path;
 
-                                        TreeNode newNode2 = new TreeNode();
-                                        newNode2.Tag = sTagVarious;
-                                        newNode.Nodes.Add(newNode2);
+                                        TreeNode dummyNode = new TreeNode();
+                                        dummyNode.Tag = sTagVarious;
+                                        newNode.Nodes.Add(dummyNode);
                                     }
                                     else if (isHavingNetFolder == true)
                                     {
                                         sfFDPath = item.Path;
 
-                                        TreeNode newNode3 = new TreeNode();
-                                        newNode3.Tag = sTagVarious;
-                                        newNode.Nodes.Add(newNode3);
+                                        TreeNode dummyNode = new TreeNode();
+                                        dummyNode.Tag = sTagVarious;
+                                        newNode.Nodes.Add(dummyNode);
                                     }
                                     else
                                     {
@@ -704,9 +700,9 @@ namespace LibExplorer
                         else if ((item.IsFolder) && (item.IsFileSystem == false)) {
                             if ((item.IsBrowsable == false)) {
                                 TreeNode newNode = CreateTreeNode(item, ref imageCount, imageList);
-                                TreeNode newNode2 = new TreeNode();
-                                newNode2.Tag = sTagVarious;
-                                newNode.Nodes.Add(newNode2);
+                                TreeNode dummyNode = new TreeNode();
+                                dummyNode.Tag = sTagVarious;
+                                newNode.Nodes.Add(dummyNode);
                                 newNodeList.Add(newNode);
                                 continue;
                             }
@@ -719,7 +715,7 @@ namespace LibExplorer
 
                         // Children of My Computer keep the shell's own drive order instead of
                         // being sorted by name.
-                        if((fdItem.Type == sfSystemFolder) && (fdItem.Path.IndexOf("{20D04FE0-3AEA-1069-A2D8-08002B30309D}") > -1))
+                        if((fdItem.Type == sfSystemFolder) && (fdItem.Path.IndexOf(GetIcon.sGUID_MyComputer) > -1))
                         {
                             // MycomputerはSortしない
                             isSortable = false;
