@@ -80,7 +80,7 @@ namespace LibExplorer
 				// Results are stored only on OK; Cancel leaves IsChecked and CurFilter unchanged.
 				// ShowDialog returns nothing, so callers learn of OK only through these
 				// properties.
-				c_ok.Click += (e, x) =>
+				c_ok.Click += (sender, e) =>
 				{
 					IsChecked = c_check.Checked;
 					CurFilter = c_sel.Text.Trim();
@@ -96,7 +96,7 @@ namespace LibExplorer
 				// change only on OK.
 				c_clear.DialogResult = DialogResult.None;
 				c_clear.Location = new System.Drawing.Point(c_can.Left + c_can.Width + 4, c_can.Top);
-				c_clear.Click += (e, x) =>
+				c_clear.Click += (sender, e) =>
 				{
 					c_check.Checked = false;
 					c_sel.SelectedIndex = -1;

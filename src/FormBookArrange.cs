@@ -1,5 +1,3 @@
-#pragma warning disable CS0168
-#pragma warning disable CS0219
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
